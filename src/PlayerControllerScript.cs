@@ -152,9 +152,8 @@ public class PlayerControllerScript : MonoBehaviour {
 							}
 						}
 						else{
-							// Adding 0 or 1 to a value from 0 to 2 can give 3, one past the three
-							// lanes.
-							iRand1 += Random.Range(0,2);
+							// Adding 0 or 1 to a value from 0 to 2 wraps round the three lanes.
+							iRand1 = (iRand1 + Random.Range(0,2)) % NUM_LANES;
 							selectedLane = iRand1;
 							SpawnMinibot ();
 							AI_swapcolor = !AI_swapcolor;
@@ -198,7 +197,7 @@ public class PlayerControllerScript : MonoBehaviour {
 							}
 						}
 						else{
-							iRand += Random.Range(0,2);
+							iRand = (iRand + Random.Range(0,2)) % NUM_LANES;
 							selectedLane = iRand;
 							SpawnMinibot ();
 							AI_swapcolor = !AI_swapcolor;
