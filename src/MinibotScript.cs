@@ -110,6 +110,9 @@ public class MinibotScript : MonoBehaviour {
 	
 	private void OnCollisionStay(Collision col)
 	{
+		if(hp <= 0){ //already hit; physics may step again before Update hides it
+			return;
+		}
 		if(col.gameObject.name == "Minibot(Clone)" || col.gameObject.name == "Minibot2(Clone)"){
 			MinibotScript MS_ref=(MinibotScript)col.gameObject.GetComponent("MinibotScript");
 			// Only catchers moving against each other interact. Both get this callback, so only

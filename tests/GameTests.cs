@@ -53,10 +53,10 @@ public class GameTests {
 	}
 
 	/// <summary>
-	/// Launches at that beat phase and runs to the frame in which the left catcher's hit counts;
-	/// gives that frame's change of health, less any beat's drain, and of score.
+	/// Launches at that beat phase and runs frames of that length to the one in which the left
+	/// catcher's hit counts; gives that frame's change of health, less any beat's drain, and of score.
 	/// </summary>
-	Tuple<float, int> Meet (string keys, float phase) {
+	Tuple<float, int> Meet (string keys, float phase, float frame = Game.FRAME) {
 		Beat(phase);
 		game.Type(keys);
 		game.Frame();
@@ -64,7 +64,7 @@ public class GameTests {
 		while (true) {
 			float health = Health, beat = game.gizmo.beat_timer;
 			int score = Score;
-			game.Frame();
+			Engine.Frame(frame, new string[0], null);
 			if (bot.hp <= 0) {
 				float drained = game.gizmo.beat_timer < beat ? BEAT_DRAIN : 0;
 				return Tuple.Create((float)Math.Round(Health - health + drained, 3), Score - score);
@@ -215,6 +215,7 @@ public class GameTests {
 		Assert.Equal(Tuple.Create(-5f, 0), Meet("x", 0.2f));
 		Assert.Equal(1, Private<int>("combocounter"));
 		Assert.Equal(Tuple.Create(0f, 200), Meet("s l k", 0.2f));
+		Assert.Equal(Tuple.Create(5f, 200), Meet("q w o i", 0.2f, 0.05f));
 	}
 
 	[Fact]

@@ -11,6 +11,7 @@ namespace UnityEngine {
 		internal static readonly Dictionary<GameObject, float> dying = new Dictionary<GameObject, float>();
 		public static float time;
 		public static Action<AudioSource> Played;
+		const float PHYSICS_STEP = 0.02f;
 
 		/// <summary>
 		/// Empties the scene, as loading a new one would.
@@ -24,9 +25,10 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame: each script's Start once, then Update, then bodies move by their velocity,
-		/// then both objects of each pair of enabled overlapping boxes get OnCollisionStay, then
-		/// OnGUI. Objects made during the frame join the next one.
+		/// One frame: each script's Start once, then Update, then in each physics step of at most
+		/// PHYSICS_STEP seconds bodies move by their velocity and both objects of each pair of
+		/// enabled overlapping boxes get OnCollisionStay, then OnGUI. Objects made during the frame
+		/// join the next one.
 		/// </summary>
 		public static void Frame (float deltaTime, ICollection<string> keys, Vector3? click) {
 			time += deltaTime;
@@ -49,18 +51,21 @@ namespace UnityEngine {
 			foreach (MonoBehaviour script in scripts) {
 				Send(script, "Update");
 			}
-			foreach (GameObject o in frame) {
-				Rigidbody body = o.GetComponent<Rigidbody>();
-				if (body != null) {
-					o.transform.position += body.velocity * deltaTime;
+			int steps = Math.Max(1, (int)Math.Ceiling(deltaTime / PHYSICS_STEP - 0.001f));
+			for (int step = 0; step < steps; step++) {
+				foreach (GameObject o in frame) {
+					Rigidbody body = o.GetComponent<Rigidbody>();
+					if (body != null) {
+						o.transform.position += body.velocity * (deltaTime / steps);
+					}
 				}
-			}
-			List<BoxCollider> boxes = frame.Select(o => o.GetComponent<BoxCollider>()).Where(b => b != null && b.enabled).ToList();
-			for (int i = 0; i < boxes.Count; i++) {
-				for (int j = i + 1; j < boxes.Count; j++) {
-					if (Overlap(boxes[i], boxes[j])) {
-						Touch(boxes[i].gameObject, boxes[j].gameObject);
-						Touch(boxes[j].gameObject, boxes[i].gameObject);
+				List<BoxCollider> boxes = frame.Select(o => o.GetComponent<BoxCollider>()).Where(b => b != null && b.enabled).ToList();
+				for (int i = 0; i < boxes.Count; i++) {
+					for (int j = i + 1; j < boxes.Count; j++) {
+						if (Overlap(boxes[i], boxes[j])) {
+							Touch(boxes[i].gameObject, boxes[j].gameObject);
+							Touch(boxes[j].gameObject, boxes[i].gameObject);
+						}
 					}
 				}
 			}
