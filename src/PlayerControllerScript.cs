@@ -215,9 +215,9 @@ public class PlayerControllerScript : MonoBehaviour {
 		if(GS_REF.gameTime > (8.0f+8.5f) && !GS_REF.gameover || GS_REF.tutorial){ //only play after warmup!
 			GameObject newMinibot;
 			if(DirIsRight){
-				newMinibot = (GameObject)Instantiate(MinibotPrefab,spawners[selectedLane].transform.position,MinibotPrefab.transform.rotation) as GameObject;
+				newMinibot = (GameObject)Instantiate(MinibotPrefab,spawners[selectedLane].transform.position,MinibotPrefab.transform.rotation);
 			} else{
-				newMinibot = (GameObject)Instantiate(MinibotPrefab2,spawners[selectedLane].transform.position,MinibotPrefab.transform.rotation) as GameObject;
+				newMinibot = (GameObject)Instantiate(MinibotPrefab2,spawners[selectedLane].transform.position,MinibotPrefab.transform.rotation);
 			}
 			
 			MinibotScript MS_ref = (MinibotScript)newMinibot.GetComponent("MinibotScript");
