@@ -344,7 +344,7 @@ public class GizmoScript : MonoBehaviour {
 		// Only the first NUM_VFX_OBJS entries are restarted, so that count must not exceed the
 		// array length.
 		for(int i = 0; i < NUM_VFX_OBJS; i++){
-			ParticleSystem PS_ref = (ParticleSystem)VFXObjs[i].gameObject.GetComponent("ParticleSystem");
+			ParticleSystem PS_ref = (ParticleSystem)VFXObjs[i].GetComponent("ParticleSystem");
 			PS_ref.Stop();
 			PS_ref.Play();
 		}
@@ -384,10 +384,8 @@ public class GizmoScript : MonoBehaviour {
 	
 	void OnGUI(){
 		float labelx = ((Screen.width/2f)-(256f));
-		float butonx = ((Screen.width/2f)+(256f));
 
 		float labely = Screen.height - (128) - 16;
-		float butony = Screen.height - (16);
 		
 		
 		if(!menu && !tutorial){

@@ -35,8 +35,6 @@ namespace UnityEngine {
 		internal readonly List<Component> components = new List<Component>();
 		public Transform transform;
 
-		public GameObject gameObject { get { return this; } }
-
 		public GameObject (string name) {
 			this.name = name;
 			transform = AddComponent<Transform>();
