@@ -46,7 +46,7 @@ public class MinibotScript : MonoBehaviour {
 	void Update () {
 		
 		if(!gone){
-			float speed = 1f*GS_REF.difficulty +2;
+			float speed = GS_REF.difficulty +2;
 			if(DirIsRight){
 				rigidbody.velocity = new Vector3(speed,0,0);
 			} else {
