@@ -404,7 +404,7 @@ public class GizmoScript : MonoBehaviour {
 			
 			if(gameTime > 6.5f){
 				if(gameTime < 7.5f){
-					// Over 6.5 to 7.5 s the panel eases up from 75 pixels below its resting place
+					// Over 6.5 to 7.5 s the panel eases up from 300 pixels below its resting place
 					// to rest, following a squared curve.
 					GUI.DrawTexture(new Rect(labelx,labely+300f*(gameTime - 7.5f)*(gameTime - 7.5f),512,128),bothud);
 				}

@@ -86,7 +86,7 @@ public class PlayerControllerScript : MonoBehaviour {
 				}
 				
 				if(GS_REF.gameTime > (8.0f+0.5f) && GS_REF.gameTime < (16.0f+0.5f) && Input.GetKeyDown(KeyCode.Space)){
-					// Presses within 0.05 s of a beat on either side count as on the beat.
+					// Presses up to 0.15 s after a beat or 0.05 s before the next count as on the beat.
 					if(GS_REF.beat_timer < 0.15f || GS_REF.beat_timer > 0.45f){
 						GS_REF.Score(0, true); //on the beat builds combo
 					}
@@ -225,7 +225,7 @@ public class PlayerControllerScript : MonoBehaviour {
 			MS_ref.DirIsRight=DirIsRight;
 			MS_ref.GS_REF=GS_REF;
 			if(DirIsRight){
-				// The same 0.1 s timing window around the beat makes a catcher shining, worth a
+				// A launch within 0.1 s of a beat on either side makes a catcher shining, worth a
 				// double heal; only the left side's catchers get it.
 				if(GS_REF.beat_timer < 0.1f || GS_REF.beat_timer > 0.4f){
 					MS_ref.shining = true;
